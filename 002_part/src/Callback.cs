@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Delegate for callbacks with no arguments.
+/// </summary>
+public delegate void Callback();
+/// <summary>
+/// The same callback shape with one, two or three typed arguments.
+/// </summary>
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);
+public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
