@@ -714,7 +714,7 @@ public sealed class DataBuilder : ProtoBuf.Meta.TypeModel
 	/// <summary>
 	/// The key comes from GetKeyImpl; an unmatched key writes nothing.
 	/// </summary>
-	protected internal override void Serialize(int key, object value, ProtoBuf.ProtoWriter dest)
+	protected override void Serialize(int key, object value, ProtoBuf.ProtoWriter dest)
 	{
 		switch(key)
 		{
@@ -725,7 +725,7 @@ public sealed class DataBuilder : ProtoBuf.Meta.TypeModel
 		case 4: global::DataBuilder.Write((global::Data.Root)value, dest); break;
 		}
 	}
-	protected internal override object Deserialize(int key, object value, ProtoBuf.ProtoReader source)
+	protected override object Deserialize(int key, object value, ProtoBuf.ProtoReader source)
 	{
 		switch(key)
 		{

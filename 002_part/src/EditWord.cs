@@ -193,7 +193,7 @@ public class EditWord : BMRecycler
 			{				
 				piece = pieceObj.GetComponent<EditBoardPiece>();
 
-				if(data.Dir == EditBoard.DIRECTION.HORIZON)
+				if(data.Dir == EditBoard.DIRECTION.HORIZONTAL)
 				{
 					// x sums the offsets so it can be averaged into the collider's centre; for 3
 					// letters it is 0+3+6=9.
@@ -228,7 +228,7 @@ public class EditWord : BMRecycler
 		// The collider covers the rendered letter bounds and sits at z -2, in front of the pieces.
 		boxCollider.size = bound.size;
 		
-		if(data.Dir == EditBoard.DIRECTION.HORIZON)
+		if(data.Dir == EditBoard.DIRECTION.HORIZONTAL)
 		{	
 			//// box 콜라이더 위치 찾기
 			boxCollider.center = new Vector3( x , 0 , -2);
@@ -288,7 +288,7 @@ public class EditWord : BMRecycler
 			pieceObj = pieces[i].gameObject;
 			if(pieceObj != null)
 			{				
-				if(data.Dir == EditBoard.DIRECTION.HORIZON)
+				if(data.Dir == EditBoard.DIRECTION.HORIZONTAL)
 				{
 					x += (i * WIDTH);
 					pieceObj.transform.localPosition = new Vector3(i * WIDTH, 0 , 0);
@@ -310,7 +310,7 @@ public class EditWord : BMRecycler
 		
 		boxCollider.size = bound.size;
 		
-		if(data.Dir == EditBoard.DIRECTION.HORIZON)
+		if(data.Dir == EditBoard.DIRECTION.HORIZONTAL)
 		{	
 			//// box 콜라이더 위치 찾기
 			boxCollider.center = new Vector3( x , 0 , -2);

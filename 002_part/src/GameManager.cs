@@ -6,7 +6,6 @@ using Holoville.HOTween;
 using Holoville.HOTween.Core;
 using PriveLio;
 using Data;
-using DataBuilder;
 
 /// <summary>
 /// Drives one level of play: builds the letter circle and answer board, turns drags into words, and
@@ -580,7 +579,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
         bool isRight = false;
         AnswerBoard.CHECK_WORD checkResult = answerBoard.CheckWord(inputPlate.text);
-        if (checkResult == AnswerBoard.CHECK_WORD.MATCH)
+        if (checkResult == AnswerBoard.CHECK_WORD.MULTIPLYRIGHT)
         {
             BMSoundHelper.Play("multiple");
             linerenderer.MultiplyRight();

@@ -18,6 +18,9 @@ public class PlayOverlayHandler : MonoBehaviour, IHandlerBase, IUIOverlay
     // 버튼 이벤트 중첩 방지
     public static bool ButtonLock { get; set; }
 
+    // How many coins CoinAnimation flies for each reward.
+    public enum CoinAnimationType { DailyReward = 5, ExtraWordReward = 3 }
+
     #endregion
 
     #region private

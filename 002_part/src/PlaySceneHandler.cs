@@ -78,7 +78,7 @@ public class PlaySceneHandler : MonoBehaviour, IHandlerBase, IGameScene
 		Scene.CloseOverlay("PlayOverlay");
 	}	
 
-	public static void PopupCloseAndShow(string closeName, string openName, object openParam)
+	public static void PopupCloseAndShow(string closeName, string openName, object openParam = null)
 	{
 		Scene.ClosePopup (closeName);
 		PlayOverlayHandler.ButtonLock = false;		

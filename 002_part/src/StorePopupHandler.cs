@@ -1,6 +1,8 @@
 using PriveLio;
 using PriveLio.Diagnostics;
 using PriveLio.Store;
+using Context = PriveLio.Context;
+using Store = PriveLio.Store;
 using UnityEngine;
 
 /// <summary>
@@ -49,7 +51,7 @@ public class StorePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
 		// Each buy button's object name must equal a shop item id.
 		string id = item.name;
-		PriveLio.ShopItem sitem = PriveLio.Context.UncleBill.GetShopItemByID(id);
+		PriveLio.ShopItem sitem = PriveLio.Store.UncleBill.GetShopItemByID(id);
         
         Debugger.Assert(sitem != null, "shopitem not found : " + id);
 
@@ -73,7 +75,7 @@ public class StorePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
                     Vector3 originPos = cam.WorldToScreenPoint(item.transform.position);
 					PlayOverlayHandler.CoinAnimation(originPos, () =>
                         {
-                            PlayOverlayHandler.OnUpdateCoin(0);
+                            PlayOverlayHandler.OnUpdateCoin(0, "Store");
                             // After the coin fly-in ends the counter is refreshed and kept at -30
                             // because the shop is still open.
                             PlayOverlayHandler.MoveCoinZ (-30f);

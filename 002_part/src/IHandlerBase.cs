@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Base of every screen handler; Scene calls DoDataExchange once when it makes the screen.
+/// </summary>
+public interface IHandlerBase
+{
+    void DoDataExchange();
+}

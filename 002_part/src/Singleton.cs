@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// A plain class with one shared instance, made on first use.
+/// </summary>
+public class Singleton<T> where T : class, new()
+{
+    private static T instance;
+
+    public static T Instance
+    {
+        get
+        {
+            if (instance == null)
+            {
+                instance = new T();
+            }
+            return instance;
+        }
+    }
+}
