@@ -158,6 +158,19 @@ static class View
             return (Math.Atan2(pos.x, pos.y) + 2 * Math.PI) % (2 * Math.PI);
         }).ToList();
         if (plates.Count > 0) Console.WriteLine("  wheel: " + string.Join(" ", plates.Select(p => p.Word)));
+        foreach (InputBoard input in scope.GetComponentsInChildren<InputBoard>())
+        {
+            string word = string.Concat(input.GetComponentsInChildren<InputWord>().Select(w => w.Word.ToUpper()));
+            tk2dSlicedSprite bg = Field<tk2dSlicedSprite>(input, "bg");
+            if (word.Length > 0 && bg.color.a > 0.01f) Console.WriteLine("  input: " + word + " (" + ColorName(bg.color) + ")");
+        }
+    }
+
+    /// <summary>The feedback colours of the input board by name.</summary>
+    static string ColorName(Color c)
+    {
+        var names = new[] { ("plain", 235, 237, 203), ("green", 59, 173, 10), ("orange", 250, 152, 2), ("red", 232, 41, 41), ("blue", 61, 193, 242) };
+        return names.OrderBy(n => Math.Abs(n.Item2 / 255f - c.r) + Math.Abs(n.Item3 / 255f - c.g) + Math.Abs(n.Item4 / 255f - c.b)).First().Item1;
     }
 
     static string Cell(AnswerWord tile)

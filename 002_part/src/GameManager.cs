@@ -167,7 +167,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
     }
     
     /// <summary>
-    /// Gathers the plates, reorders the list at 0.3s and spreads them out from 0.4s; the state
+    /// Gathers the plates, reorders the list and spreads them out from 0.4s; the state
     /// stays ANIMATION until the sequence completes, which blocks input.
     /// </summary>
     public void ShuffleSpellings()
@@ -185,7 +185,6 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         }
         
         // 2. 섞기 (데이터 연산 부분)
-        sequence.InsertCallback(0.3f, () =>
         {
             for (int i = 0; i < letterPlateList.Count; ++i)
             {
@@ -195,15 +194,14 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                 letterPlateList[i] = letterPlateList[randomIndex];
                 letterPlateList[randomIndex] = temp;
             }
-        });
+        }
 
         // 3. 벌리기
         float deltaAngle = 360.0f / letterPlateList.Count;
         for (int i = 0; i < letterPlateList.Count; ++i)
         {
             float angle = deltaAngle * i;
-            // These tweens are built now, before the 0.3s callback reorders the list, so each
-            // plate's angle comes from its place in the list before the shuffle.
+            // Built after the reorder, so each plate spreads to the angle of its new place.
             sequence.Insert(0.4f, letterPlateList[i].SetPositionWithAnimation(angle));
         }
 
