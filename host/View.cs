@@ -8,7 +8,8 @@ using UnityEngine;
 /// <summary>
 /// What is shown, read from the objects: the popup stack, the overlay with the coins, and each
 /// visible text, sprite and button of the top popup (or of the game scene); while playing, the
-/// answer board and the wheel; in the editor, its board, words and wheel.
+/// answer board, the wheel and the theme of their letter sprites; in the editor, its board, words
+/// and wheel.
 /// </summary>
 static class View
 {
@@ -138,7 +139,7 @@ static class View
 
     /// <summary>The answer board, one cell per tile: '.' no tile, '_' hidden letter, upper case
     /// found, lower case hinted; '*' marks the butterfly and '+' a star tile. Then the wheel
-    /// clockwise from the top.</summary>
+    /// clockwise from the top, and the theme that names their letter sprites (XMAS_w).</summary>
     static void PrintPlay(GameObject scope)
     {
         foreach (AnswerBoard board in scope.GetComponentsInChildren<AnswerBoard>())
@@ -164,6 +165,9 @@ static class View
             tk2dSlicedSprite bg = Field<tk2dSlicedSprite>(input, "bg");
             if (word.Length > 0 && bg.color.a > 0.01f) Console.WriteLine("  input: " + word + " (" + ColorName(bg.color) + ")");
         }
+        IEnumerable<MonoBehaviour> lettered = plates.Concat<MonoBehaviour>(scope.GetComponentsInChildren<AnswerWord>().Where(t => !string.IsNullOrEmpty(t.Word)));
+        List<string> skins = lettered.Select(l => Field<tk2dSprite>(l, "img_word").spriteName.Split('_')[0]).Distinct().ToList();
+        if (skins.Count > 0) Console.WriteLine("  letter skin: " + string.Join(" ", skins));
     }
 
     /// <summary>The feedback colours of the input board by name.</summary>
