@@ -3,6 +3,7 @@ using Data;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine in this process")]
 public class DataTests
 {
     static T RoundTrip<T>(T value) where T : class

@@ -6,6 +6,7 @@ using Xunit;
 /// <summary>
 /// Settings, theme, store, rate popup and how-to-play, each played from the game's start.
 /// </summary>
+[Collection("Engine in this process")]
 public class SettingsTests
 {
     const string QuitToLevelList = "tap OnPlay;wait 2;tap OnSetting;tap OnQuit;wait 3;";
