@@ -165,6 +165,12 @@ public class EditBoard : MonoBehaviour
                 boardDatas.Clear();
 
                 index = GetWordIndex(tempWords, exceptWords.ToArray());
+                // Every word has been tried first and none gave a crossing layout.
+                if (index < 0)
+                {
+                    MakeNewBoard();
+                    break;
+                }
                 curString = tempWords[index];
                 exceptWords.Add(curString);
 
@@ -220,8 +226,9 @@ public class EditBoard : MonoBehaviour
                             bd = boardDatas.Count - 1;
                             break;
                         }
-                        bd--;
                     }
+                    if (!hasPass)
+                        bd--;
                     // Success means every word was placed. Otherwise the board is cleared and a
                     // new attempt starts.
                     if (boardDatas.Count >= words.Count)
@@ -462,7 +469,7 @@ public class EditBoard : MonoBehaviour
         if (temp.Count <= 0)
             return -1;
 
-        index = UnityEngine.Random.Range(0, temp.Count);
+        index = _words.IndexOf(temp[UnityEngine.Random.Range(0, temp.Count)]);
 
         return index;
     }
@@ -1182,8 +1189,7 @@ public class EditBoard : MonoBehaviour
             // are added. For TEA then TEAM this gives T, E, A, M.
             for (int i = 0; i < words.Count; i++)
             {
-                // wordsList is indexed in parallel with words, so both must hold the same words in
-                // the same order.
+                // The word is read from its EditWord, as ChangeBoard places words in another order.
                 if (wordsList[i].IsVisibleWord)
                     continue;
 
