@@ -1193,7 +1193,7 @@ public class EditBoard : MonoBehaviour
                 if (wordsList[i].IsVisibleWord)
                     continue;
 
-                string tempStr = words[i].Clone() as string;
+                string tempStr = wordsList[i].Data.Word.Clone() as string;
                 for (int j = 0; j < list.Count; j++)
                 {
                     int removeIndex = tempStr.IndexOf(list[j]);
