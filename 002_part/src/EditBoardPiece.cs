@@ -174,6 +174,7 @@ public class EditBoardPiece : BMRecycler
 		if(boxCollider != null)
 		{
 			Destroy(boxCollider);
+			boxCollider = null;
 		}
 	}
 
@@ -209,6 +210,11 @@ public class EditBoardPiece : BMRecycler
 		// at unit size.
 		transform.localScale = Vector3.one;
 		transform.localEulerAngles = Vector3.zero;
+		// A piece that served in a word lost its collider, and a board cell needs one.
+		if(boxCollider == null)
+		{
+			boxCollider = gameObject.AddComponent<BoxCollider>();
+		}
 
 		base.Release ();
 	}
