@@ -292,6 +292,8 @@ static class Prefabs
             case "ExtraWordPopup":
                 Move(root, "OnClaim", "btn_claim");
                 Move(root, "OnClose", "btn_close");
+                Move(root, "textRewardCoin", "img_rewardCoin");
+                Move(root, "text_rewardCount", "rewardCount");
                 break;
             case "StorePopup":
                 Remove(root, "OnBuy");
