@@ -101,8 +101,8 @@ public class PackagePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopu
           bundleWidgetList [currentBundleIndex - 1].SetCollection (true);
 
 
-          // When the last bundle was the one just cleared there is nothing to scroll to, so only
-          // scrolling is re-enabled and isDoneClearBundle is not set back to true here.
+          // When the last bundle was the one just cleared there is nothing to scroll to, so
+          // scrolling and the buttons come back at once.
           if (currentBundleIndex < bundleWidgetList.Count) {
             // 현재 클리어할 팩 번들이 있다면 이동
             locp = bundleWidgetList [currentBundleIndex].transform.localPosition.y;
@@ -115,6 +115,7 @@ public class PackagePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopu
           }
           else {
             scrollArea.enabled = true;
+            this.isDoneClearBundle = true;
           }
         }));
       }));
