@@ -839,12 +839,9 @@ public class ClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopupA
                 }
             }
 
-            // With no reward button active, the pack reward is credited here directly before going
-            // to the level list.
+            // With no reward button active, a replay goes to the level list with no reward.
             if (item == null)
             {
-                Pack packdata = DataContainer<Root>.Data.packs[curLevel.packIndex];
-                PlayOverlayHandler.OnUpdateCoin(packdata.reward, "PackReward");
                 GoToLevel();
             }
             else
