@@ -27,16 +27,17 @@ public class ProgressRuleTests
     [Fact]
     public void ReplayingAnOlderPackPaysNothingAndNeverPullsProgressBack()
     {
-        foreach ((string level, string words, string next) in new[]
+        foreach ((string level, string words, string leave, string next) in new[]
         {
-            ("Level 2", ProgressTests.Swipes("STAR", "ART", "TAR"), "popups: PackagePopup"),
-            ("Level 1", ProgressTests.Swipes("WHO", "HOW"), "title: \"Sugar - 2\"")
+            ("Level 2", ProgressTests.Swipes("STAR", "ART", "TAR"), "tap OnNext", "popups: PackagePopup"),
+            ("Level 2", ProgressTests.Swipes("STAR", "ART", "TAR"), "key escape", "popups: LevelPopup"),
+            ("Level 1", ProgressTests.Swipes("WHO", "HOW"), "tap OnNext", "title: \"Sugar - 2\"")
         })
         {
             using (Player player = new Player().Returning(5, 0))
             {
                 string[] s = Player.Screens(player.Run("tap OnPlay;wait 2;tap OnSetting;wait 1;tap OnQuit;wait 3;tap OnBack;wait 2;tap OnClick Sugar;wait 2"
-                    + ";tap OnClick " + level + ";wait 2;" + words + ";wait 8;screen;tap OnNext;wait 3;screen"));
+                    + ";tap OnClick " + level + ";wait 2;" + words + ";wait 8;screen;" + leave + ";wait 3;screen"));
                 Assert.Contains("levelClearObj/0", s[0]);
                 Assert.Contains(next, s[1]);
                 Assert.Contains("textCoin: \"0\"", s[1]);
