@@ -114,7 +114,8 @@ static class View
         }
         foreach (tk2dBaseSprite sprite in go.GetComponents<tk2dBaseSprite>())
         {
-            if (sprite.color.a <= 0.01f) continue;
+            Vector3 scale = sprite.transform.lossyScale;
+            if (sprite.color.a <= 0.01f || Math.Abs(scale.x) < 0.01f || Math.Abs(scale.y) < 0.01f) continue;
             string label = string.IsNullOrEmpty(sprite.spriteName) ? Label(go) : Label(go) + ":" + sprite.spriteName;
             sprites.Add(sprite.color.a < 0.99f ? string.Format("{0}({1:0}%)", label, sprite.color.a * 100) : label);
         }

@@ -23,11 +23,14 @@ public class PackageWidget : BMRecycler
         text.text = _data.name;
         text.color = filterColor;
 
-        // Resets the colors that the clear and unlock animations leave changed, since the widgets
-        // are reused from a pool.
+        // Resets the colors and scales that the clear and unlock animations leave changed, since
+        // the widgets are reused from a pool.
         img_lock.color = Color.white;
         img_play.color = Color.white;
         img_solved.color = Color.white;
+        img_lock.transform.localScale = Vector3.one;
+        img_play.transform.localScale = Vector3.one;
+        img_solved.transform.localScale = Vector3.one;
 
         locked.SetActive(false);
         play.SetActive(false);
