@@ -117,7 +117,7 @@ namespace Holoville.HOTween
         public object[] parms;
     }
 
-    public enum EaseType { Linear, EaseOutQuad, EaseInBack, EaseOutBack, EaseOutCubic, EaseOutQuint }
+    public enum EaseType { EaseOutQuad, EaseInBack, EaseOutBack, EaseOutCubic, EaseOutQuint }
 
     public enum PathType { Linear, Curved }
 
@@ -127,7 +127,6 @@ namespace Holoville.HOTween
         internal EaseType ease = EaseType.EaseOutQuad;
         internal float overshoot = 1.70158f, delay;
         internal string id;
-        internal int loops = 1;
         internal TweenDelegate.TweenCallback onComplete;
 
         public TweenParms Prop(string name, object endValue) { props.Add(new KeyValuePair<string, object>(name, endValue)); return this; }
@@ -135,7 +134,6 @@ namespace Holoville.HOTween
         public TweenParms Ease(EaseType ease, float overshoot) { this.ease = ease; this.overshoot = overshoot; return this; }
         public TweenParms Delay(float delay) { this.delay = delay; return this; }
         public TweenParms Id(string id) { this.id = id; return this; }
-        public TweenParms Loops(int loops) { this.loops = loops; return this; }
         public TweenParms OnComplete(TweenDelegate.TweenCallback callback) { onComplete = callback; return this; }
     }
 
@@ -183,7 +181,6 @@ namespace Holoville.HOTween
             ease = p.ease;
             overshoot = p.overshoot;
             id = p.id;
-            loops = p.loops;
             onComplete = p.onComplete;
             foreach (KeyValuePair<string, object> kv in p.props) props.Add(Bind(target, kv.Key, kv.Value));
         }
@@ -242,7 +239,6 @@ namespace Holoville.HOTween
             float s = overshoot;
             switch (ease)
             {
-                case EaseType.Linear: return x;
                 case EaseType.EaseInBack: return x * x * ((s + 1) * x - s);
                 case EaseType.EaseOutBack: x -= 1; return x * x * ((s + 1) * x + s) + 1;
                 case EaseType.EaseOutCubic: x -= 1; return x * x * x + 1;

@@ -69,7 +69,7 @@ namespace UnityEngine
             pendingScene = null;
             foreach (GameObject go in roots.ToArray())
             {
-                if (!go.keepOnLoad) go.DestroyTree();
+                go.DestroyTree();
             }
             LoadedScene = name;
             GameObject root = BuildAsset(scenes[name]);
@@ -152,7 +152,6 @@ namespace UnityEngine
         {
             Time.deltaTime = deltaTime;
             Time.time += deltaTime;
-            Time.frameCount++;
             if (pendingScene != null) DoLoadScene();
 
             foreach (MonoBehaviour mb in Running())

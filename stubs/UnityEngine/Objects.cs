@@ -49,12 +49,6 @@ namespace UnityEngine
             else if (obj != null) obj.destroyed = true;
         }
 
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
-
         /// <summary>A fresh copy of the original and everything under it, with references inside
         /// the copy pointing at the copy, as Unity's Instantiate does.</summary>
         public static T Instantiate<T>(T original, Transform parent = null) where T : Object
@@ -84,7 +78,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true;
         internal bool inScene;
-        internal bool keepOnLoad;
 
         public GameObject() : this("New Game Object") { }
 
@@ -138,11 +131,6 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -240,7 +228,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
         public static float realtimeSinceStartup { get { return time; } }
     }
 
@@ -30,7 +29,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 10f;
-        public bool orthographic = true;
 
         public static Camera main
         {
@@ -124,9 +122,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Transform transform;
-        public Collider collider;
-        public Vector3 point;
-        public float distance;
     }
 
     public static class Physics
@@ -148,7 +143,7 @@ namespace UnityEngine
                     float distance = b.min.z - o.z;
                     if (distance < 0 || distance >= best) continue;
                     best = distance;
-                    hit = new RaycastHit { transform = go.transform, collider = box, point = new Vector3(o.x, o.y, b.min.z), distance = distance };
+                    hit = new RaycastHit { transform = go.transform };
                 }
             }
             return hit.transform != null;
@@ -171,7 +166,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetMouseButton(int button) { return buttonHeld[button]; }
         public static bool GetMouseButtonDown(int button) { return buttonDown[button]; }
         public static bool GetMouseButtonUp(int button) { return buttonUp[button]; }
 
@@ -252,14 +246,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { LinuxPlayer }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return Engine.LoadedScene == scene; } }
-        readonly string scene;
-        internal AsyncOperation(string scene) { this.scene = scene; }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Application
     {
@@ -275,7 +264,7 @@ namespace UnityEngine
         public static AsyncOperation LoadLevelAsync(string name)
         {
             Engine.LoadScene(name);
-            return new AsyncOperation(name);
+            return new AsyncOperation();
         }
 
         public static void Quit()
@@ -298,8 +287,6 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly string[] extensions = { ".bytes", ".txt", ".json" };
-
-        public static Object Load(string path) { return Load<Object>(path); }
 
         public static T Load<T>(string path) where T : Object
         {
@@ -359,7 +346,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Engine.Log("Warning: " + message); }
         public static void LogError(object message) { Engine.Log("Error: " + message); }
         public static void LogException(Exception e) { Engine.Log("Exception: " + e); }
     }

@@ -20,7 +20,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
