@@ -83,8 +83,8 @@ static class Commands
     /// <summary>Through the engine's mouse events, as a finger goes over the wheel.</summary>
     static void Swipe(string letters)
     {
-        List<LetterPlate> plates = UnityEngine.Object.FindObjectOfType<GameManager>() == null ? new List<LetterPlate>()
-            : UnityEngine.Object.FindObjectOfType<GameManager>().GetComponentsInChildren<LetterPlate>().ToList();
+        GameManager game = UnityEngine.Object.FindObjectOfType<GameManager>();
+        List<LetterPlate> plates = game == null ? new List<LetterPlate>() : game.GetComponentsInChildren<LetterPlate>().ToList();
         List<Vector3> points = new List<Vector3>();
         foreach (char letter in letters)
         {

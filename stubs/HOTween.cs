@@ -34,7 +34,14 @@ namespace Holoville.HOTween.Core
 
         /// <summary>Sets the state at local time t, from 0 to Duration.</summary>
         internal abstract void Goto(float t);
-        internal virtual void Begin() { }
+        /// <summary>Starts the tween once, telling its OnStart.</summary>
+        internal void Begin()
+        {
+            if (started) return;
+            started = true;
+            onStart?.Invoke();
+        }
+
         internal abstract void Rewind();
 
         /// <summary>Moves on by dt; returns true once finished.</summary>
@@ -43,12 +50,7 @@ namespace Holoville.HOTween.Core
             if (finished) return true;
             if (TargetGone) { finished = true; return true; }
             elapsed += dt;
-            if (!started)
-            {
-                started = true;
-                Begin();
-                onStart?.Invoke();
-            }
+            Begin();
             float d = Duration;
             if (loops != 1 && d > 0)
             {
@@ -86,12 +88,7 @@ namespace Holoville.HOTween.Core
         public void Complete()
         {
             if (finished || loops < 0) return;
-            if (!started)
-            {
-                started = true;
-                Begin();
-                onStart?.Invoke();
-            }
+            Begin();
             End();
             HOTween.running.Remove(this);
         }
@@ -198,8 +195,6 @@ namespace Holoville.HOTween
         internal override float Duration { get { return delay + duration; } }
         internal override bool TargetGone { get { return target is UnityEngine.Object o && o == null; } }
 
-        internal override void Begin() { }
-
         internal override void Rewind()
         {
             foreach (Prop p in props) if (p.from != null) p.set(p.from);
@@ -207,7 +202,7 @@ namespace Holoville.HOTween
 
         internal override void Goto(float t)
         {
-            if (t < delay && !(t >= Duration)) return;
+            if (t < delay) return;
             foreach (Prop p in props)
             {
                 if (p.from == null) p.from = p.get();
@@ -320,7 +315,7 @@ namespace Holoville.HOTween
                     continue;
                 }
                 ABSTweenComponent tw = item.tween;
-                if (!tw.started) { tw.started = true; tw.Begin(); tw.onStart?.Invoke(); }
+                tw.Begin();
                 float local = Math.Min(t - item.time, tw.Duration);
                 tw.Goto(local);
                 if (local >= tw.Duration)
