@@ -20,7 +20,8 @@ public class ProgressTests
         {
             string[] s = Player.Screens(player.Run("tap OnPlay;wait 2;" + Swipes("RAT", "SAT", "ARTS", "RATS")
                 + ";tap OnCookiejar;wait 1;screen;tap OnClose;wait 1;swipe TSAR;wait 1;tap OnCookiejar;wait 1;tap OnScroll;wait 1;screen"
-                + ";tap OnScroll;wait 1;tap OnClaim;wait 3;screen;tap OnCookiejar;wait 1;screen;tap OnHowTo;wait 1;screen"));
+                + ";tap OnScroll;wait 1;tap OnClaim;wait 3;screen;tap OnCookiejar;wait 1;screen;tap OnHowTo;wait 1;screen;key escape;key escape;"
+                + Swipes("STAR", "ART", "TAR") + ";wait 9;tap OnNextPack;wait 3;tap OnBack;wait 2;tap OnPlay;wait 2;swipe ATE;wait 1;tap OnCookiejar;wait 1;tap OnScroll;wait 1;screen"));
             Assert.Contains("text_rewardCount: \"4/5\"", s[0]);
             Assert.Contains("text1: \"RAT\"\n  text2: \"SAT\"\n  text1: \"ARTS\"\n  text2: \"RATS\"\n  text1: \"TSAR\"\n  textRewardCoin: \"10\"", s[1]);
             Assert.Contains("popups: PlayPopup\n", s[2]);
@@ -28,6 +29,8 @@ public class ProgressTests
             Assert.Contains("text_rewardCount: \"0/5\"", s[3]);
             Assert.DoesNotContain("RewardCoin", s[3]);
             Assert.Contains("popups: PlayPopup > ExtraWordPopup > HowToExtraWordPopup", s[4]);
+            // The next level's list reuses the rows, which keep no word of this one.
+            Assert.Contains("text1: \"ATE\"\n  text_rewardCount", s[5]);
         }
     }
 

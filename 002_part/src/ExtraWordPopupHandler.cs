@@ -168,6 +168,7 @@ public class ExtraWordPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 
                     if (extraWord != null) {
                         extraWord.SetText1(datas[i]);
+                        extraWord.SetText2(string.Empty);
                     }
                 }
                 else {
