@@ -58,13 +58,15 @@ public class ProgressTests
     {
         using (Player player = new Player().Returning(3, 1))
         {
-            string[] s = Player.Screens(player.Run("tap OnPlay;wait 2;" + Swipes("SNAP", "SPAN", "PAN", "NAP") + ";wait 9;tap OnNextPack;wait 3;screen"
-                + ";wait 3;tap OnClaim;wait 4;screen;tap OnClick Sugar;wait 2;screen;tap OnBack;wait 2;screen;tap OnBack;wait 2;screen"));
+            // The pack list seen once before, so the cleared pack's widget comes back from the pool.
+            string[] s = Player.Screens(player.Run("tap OnPlay;wait 2;tap OnSetting;wait 1;tap OnQuit;wait 3;tap OnBack;wait 2;tap OnClick Cream;wait 2;tap OnClick Level 2;wait 2;"
+                + Swipes("SNAP", "SPAN", "PAN", "NAP") + ";wait 9;tap OnNextPack;wait 3;screen"
+                + ";wait 3;tap OnClaim;wait 4;screen;tap OnClick Cream;wait 2;screen;tap OnBack;wait 2;screen;tap OnBack;wait 2;screen"));
             Assert.Contains("popups: PackagePopup > PackageClearPopup", s[0]);
             Assert.Contains("desc: \"You passed Cookie course!\"", s[0]);
             Assert.Contains("sprites: curtain solved solved solved solved bg clearBadge bg_renderer img_collection:cookie play locked locked locked bg", s[1]);
             Assert.Contains("img_collection:cupcake(38%) xmasSantaSock", s[1]);
-            Assert.Contains("title: \"Sugar\"", s[2]);
+            Assert.Contains("title: \"Cream\"", s[2]);
             Assert.Contains("img_collection:cookie play locked locked locked bg", s[3]);
             Assert.Contains("popups: MainPopup", s[4]);
         }

@@ -131,6 +131,8 @@ public class PackageWidget : BMRecycler
 
         packData = _data;
         text.text = _data.name;
+        isLocked = false;
+        scaleUpDown.enabled = !isLocked;
 
         locked.SetActive(false);
         play.SetActive(true);
