@@ -214,6 +214,7 @@ static class View
         List<EditWord> words = Field<List<EditWord>>(editor, "wordsList");
         foreach (EditWord word in words ?? new List<EditWord>())
         {
+            if (word.Data.Indexs.Count == 0) { Console.WriteLine("  word " + word.Data.Word + " " + word.Data.Dir + " without a place"); continue; }
             int start = word.Data.Indexs[0];
             string flags = (Field<bool>(word, "isSelected") ? " selected" : "") + (word.IsVisibleWord ? " visible" : "") + (word.IsBonusWord ? " bonus" : "");
             Console.WriteLine(string.Format("  word {0} {1} at {2},{3}{4}", word.Data.Word, word.Data.Dir, start % editor.BOARD, start / editor.BOARD, flags));
