@@ -57,13 +57,16 @@ public class EditorTests
         {
             string[] screens = Player.Screens(player.Run("set EditBoard.LevelWords WHO,HOW;gui NewBoard;gui ChangeBoard;click HOW;screen;"
                 + "hold q;click 4,0;release q;click HOW 1;click WHO 2;tap OnMoveSpelling 0;tap OnMoveSpelling 2;screen;"
-                + "hold q;click 0,0 1;click 1,0 1;release q;gui MakeBonusWord;screen;gui RemoveBonusWord;screen"));
+                + "hold q;click 0,0 1;click 1,0 1;release q;gui MakeBonusWord;screen;gui RemoveBonusWord;screen;"
+                + "set EditBoard.LevelWords HOME,HOE,HEM;gui NewBoard;gui ChangeBoard;click HOME;click HEM;hold q;click 0,13;click 0,12;release q;screen"));
             Assert.Contains("word HOW VERTICAL at 1,0 selected", screens[0]);
             Assert.Contains("board from 0,0:\n    W H O . H O W\n  word WHO HORIZONTAL at 0,0 visible\n  word HOW HORIZONTAL at 4,0\n"
                 + "  wheel: O H W", screens[1]);
             Assert.Contains("bonusWord: \"WH\"", screens[2]);
             Assert.Contains("word WH HORIZONTAL at 12,14 bonus", screens[2]);
             Assert.DoesNotContain("bonus", screens[3]);
+            // HEM two rows under HOME would land past the last row from 0,13, so only 0,12 moves both.
+            Assert.Contains("    H O M E\n    . . . .\n    H E M .\n  word HOME HORIZONTAL at 0,12\n", screens[4]);
         }
     }
 

@@ -508,7 +508,7 @@ public class EditBoard : MonoBehaviour
             {
                 posX = startPos.x + i;
 
-                if(posX < 0 || posX >= boardWidth)
+                if(posX < 0 || posX >= boardWidth || startPos.y >= boardWidth)
                     return false;
 
                 pos = posX + startPos.y * boardWidth;
