@@ -839,9 +839,15 @@ public class ClearPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopupA
                 }
             }
 
-            // With no reward button active, a replay goes to the level list with no reward.
+            // With no reward button active, the pack reward is credited here directly before going
+            // to the level list, on a first pack clear only.
             if (item == null)
             {
+                if (isFirstPackClear)
+                {
+                    Pack packdata = DataContainer<Root>.Data.packs[curLevel.packIndex];
+                    PlayOverlayHandler.OnUpdateCoin(packdata.reward, "PackReward");
+                }
                 GoToLevel();
             }
             else
