@@ -75,6 +75,7 @@ public class CollectionPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
         // lastClearBundle 4 marks packs 0 to 4.
         for (int i = 0; i < DataContainer<Data.Root>.Data.packBundle.bundlenames.Length; i++) {
             //UI
+            widget = null;
             widgetGo = BMPool.GetItem("CollectionBox", contents);
             if (widgetGo != null) {
                 // Columns sit at x -3, 0, 3 and rows step down 4.5; e.g. index 4 lands at (0,
@@ -85,8 +86,7 @@ public class CollectionPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
                 widget = widgetGo.GetComponent<CollectionBoxWidget>();
             }
 
-            // widget keeps its last value, so if GetItem returns null the previous box is filled
-            // again.
+            // widget is cleared each turn, so if GetItem returns null no box is filled.
             if (widget != null) {
                 bool result = i <= DataContainer<Data.Root>.Data.packBundle.record.lastClearBundle;
 
@@ -108,6 +108,7 @@ public class CollectionPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
                 int index = startIndex + j;
 
                 //UI
+                widget = null;
                 widgetGo = BMPool.GetItem("CollectionBox", contents);
                 if (widgetGo != null) {
                     widgetGo.transform.localPosition = new Vector3(-3f + ((index % 3) * 3f), -(index / 3) * 4.5f, 0f);

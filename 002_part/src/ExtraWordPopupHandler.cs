@@ -318,6 +318,10 @@ public class ExtraWordPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
     /// </summary>
     void AnimationScroll()
     {
+        string id = string.Format("{0}scroolAni", GetInstanceID());
+
+        HOTween.Complete(id);
+
         Vector3 newScale;
         if (isScrollOpen) {
             newScale = new Vector3(1f, 0f, 1f);
@@ -331,10 +335,6 @@ public class ExtraWordPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
             btn_claim.SetActive(false);
             btn_close.SetActive(false);
         }
-
-        string id = string.Format("{0}scroolAni", GetInstanceID());
-
-        HOTween.Complete(id);
 
         TweenParms tp = new TweenParms().Prop("localScale", newScale).Id(id).OnComplete(delegate {
             // The list content appears only after opening ends, and the buttons only after closing

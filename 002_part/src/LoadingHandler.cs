@@ -36,6 +36,10 @@ public class LoadingHandler : MonoBehaviour
         {
             dot[i].localScale = Vector3.one;
         }
+        for (int i = 0; i < contents.Length; i++)
+        {
+            contents[i].SetActive(false);
+        }
     }
 
     void Loading()

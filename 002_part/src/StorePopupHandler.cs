@@ -77,8 +77,9 @@ public class StorePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
                         {
                             PlayOverlayHandler.OnUpdateCoin(0, "Store");
                             // After the coin fly-in ends the counter is refreshed and kept at -30
-                            // because the shop is still open.
-                            PlayOverlayHandler.MoveCoinZ (-30f);
+                            // while the shop is still open.
+                            if (gameObject.activeInHierarchy)
+                                PlayOverlayHandler.MoveCoinZ (-30f);
                         }, 3);
 
                     // Players flagged as paying stop getting ads right after the purchase.
