@@ -93,37 +93,37 @@ public class AnswerBoard : BMRecycler
 		doneAnswers.Clear();
 		answerWordList.Clear();
 		hintOrderList.Clear();
-		int num = 0;
-		GameObject gameObject = null;
+		int column = 0;
+		GameObject tileObj = null;
 		AnswerWord answerWord = null;
 		for (int i = 0; i < _data.width * _data.height; i++)
 		{
-			gameObject = BMPool.GetItem("AnswerWord", base.transform);
-			num = i % _data.width;
-			int num2 = i / _data.width;
-			if (gameObject != null)
+			tileObj = BMPool.GetItem("AnswerWord", base.transform);
+			column = i % _data.width;
+			int row = i / _data.width;
+			if (tileObj != null)
 			{
-				gameObject.name = i.ToString();
-				answerWord = gameObject.GetComponent<AnswerWord>();
+				tileObj.name = i.ToString();
+				answerWord = tileObj.GetComponent<AnswerWord>();
 				// Tiles are 3.315 units apart and centred on the board origin. For width 4,
 				// columns 0..3 land at -6.63, -3.315, 0, 3.315 before the half-step shift.
-				float num3 = (float)(num - _data.width / 2) * 3.315f;
-				float num4 = (float)(-(num2 - _data.height / 2)) * 3.315f;
+				float posX = (column - _data.width / 2) * 3.315f;
+				float posY = -(row - _data.height / 2) * 3.315f;
 				// Integer halving leaves even-sized boards one half tile off centre, so shift by
 				// 1.6575, half a tile. For width 4 the columns become -4.9725 to 4.9725.
 				if (_data.width % 2 == 0)
 				{
-					num3 += 1.6575f;
+					posX += 1.6575f;
 				}
 				// Rows shift down rather than right because rows grow downward, since y is negated
 				// above.
 				if (_data.height % 2 == 0)
 				{
-					num4 -= 1.6575f;
+					posY -= 1.6575f;
 				}
-				gameObject.transform.localPosition = new Vector3(num3, num4, -1f);
-				gameObject.transform.localScale = Vector3.one;
-				gameObject.transform.eulerAngles = Vector3.zero;
+				tileObj.transform.localPosition = new Vector3(posX, posY, -1f);
+				tileObj.transform.localScale = Vector3.one;
+				tileObj.transform.eulerAngles = Vector3.zero;
 			}
 			if (answerWord != null)
 			{
@@ -139,18 +139,18 @@ public class AnswerBoard : BMRecycler
 		}
 		if (!string.IsNullOrEmpty(_data.visibleanswers))
 		{
-			string[] array = _data.visibleanswers.Split('/');
-			for (int j = 0; j < array.Length; j++)
+			string[] visibleGroups = _data.visibleanswers.Split('/');
+			for (int j = 0; j < visibleGroups.Length; j++)
 			{
-				string[] array2 = array[j].Split(',');
-				for (int k = 0; k < array2.Length; k++)
+				string[] tileIndices = visibleGroups[j].Split(',');
+				for (int k = 0; k < tileIndices.Length; k++)
 				{
-					int num5 = int.Parse(array2[k]);
+					int tileIndex = int.Parse(tileIndices[k]);
 					// The visibleanswers groups split on '/' line up with visiblewords by group,
 					// and the ',' indices line up by character. Each index must fall inside
 					// width*height.
-					answerWordList[num5].SetInfo(_data.visiblewords[j][k].ToString());
-					answerWordList[num5].ShowWord(true);
+					answerWordList[tileIndex].SetInfo(_data.visiblewords[j][k].ToString());
+					answerWordList[tileIndex].ShowWord(true);
 				}
 			}
 		}
@@ -159,21 +159,21 @@ public class AnswerBoard : BMRecycler
 			answerIndexLists[l].Clear();
 		}
 		answerIndexLists.Clear();
-		List<AnswerWord> list = null;
+		List<AnswerWord> wordTiles = null;
 		// Each '/' group is the tile indices of words[m], in letter order. This keeps
 		// answerIndexLists[m] aligned with answers[m], which CheckWord relies on through IndexOf.
-		string[] array3 = _data.answers.Split('/');
-		for (int m = 0; m < array3.Length; m++)
+		string[] answerGroups = _data.answers.Split('/');
+		for (int m = 0; m < answerGroups.Length; m++)
 		{
-			string[] array4 = array3[m].Split(',');
-			list = new List<AnswerWord>();
-			for (int n = 0; n < array4.Length; n++)
+			string[] tileIndices = answerGroups[m].Split(',');
+			wordTiles = new List<AnswerWord>();
+			for (int n = 0; n < tileIndices.Length; n++)
 			{
-				int num6 = int.Parse(array4[n]);
-				answerWordList[num6].SetInfo(_data.words[m][n].ToString());
-				list.Add(answerWordList[num6]);
+				int tileIndex = int.Parse(tileIndices[n]);
+				answerWordList[tileIndex].SetInfo(_data.words[m][n].ToString());
+				wordTiles.Add(answerWordList[tileIndex]);
 			}
-			answerIndexLists.Add(list);
+			answerIndexLists.Add(wordTiles);
 		}
 		// The bonus entries are the word, its tile indices, and the index of a linked tile for
 		// each letter. The bonus is appended last to both answers and answerIndexLists, so code
@@ -181,23 +181,23 @@ public class AnswerBoard : BMRecycler
 		if (_data.bonus != null)
 		{
 			hasBonusWord = true;
-			string text = _data.bonus[0];
-			string[] array5 = _data.bonus[1].Split(',');
-			string[] array6 = _data.bonus[2].Split(',');
-			answers.Add(text);
-			list = new List<AnswerWord>();
-			for (int num7 = 0; num7 < text.Length; num7++)
+			string bonusWord = _data.bonus[0];
+			string[] tileIndices = _data.bonus[1].Split(',');
+			string[] linkIndices = _data.bonus[2].Split(',');
+			answers.Add(bonusWord);
+			wordTiles = new List<AnswerWord>();
+			for (int i = 0; i < bonusWord.Length; i++)
 			{
-				int num8 = int.Parse(array5[num7]);
-				int num9 = int.Parse(array6[num7]);
-				answerWordList[num8].SetInfo(text[num7].ToString());
+				int tileIndex = int.Parse(tileIndices[i]);
+				int linkIndex = int.Parse(linkIndices[i]);
+				answerWordList[tileIndex].SetInfo(bonusWord[i].ToString());
 				// Linking works both ways with opposite flags. The marker search treats a tile as
 				// found once its linked partner is shown.
-				answerWordList[num8].SetLinkWord(answerWordList[num9], true);
-				answerWordList[num9].SetLinkWord(answerWordList[num8], false);
-				list.Add(answerWordList[num8]);
+				answerWordList[tileIndex].SetLinkWord(answerWordList[linkIndex], true);
+				answerWordList[linkIndex].SetLinkWord(answerWordList[tileIndex], false);
+				wordTiles.Add(answerWordList[tileIndex]);
 			}
-			answerIndexLists.Add(list);
+			answerIndexLists.Add(wordTiles);
 		}
 		curSpecialWord = null;
 		if (isSpecialLevel)
@@ -214,9 +214,9 @@ public class AnswerBoard : BMRecycler
 		// The hint order must be built after answerIndexLists is complete, because it indexes into
 		// it. Saved hints are then replayed from the persisted tile indices.
 		MakeHintOrderList();
-		for (int num10 = 0; num10 < hintIndex.Count; num10++)
+		for (int i = 0; i < hintIndex.Count; i++)
 		{
-			answerWordList[hintIndex[num10]].ShowHint();
+			answerWordList[hintIndex[i]].ShowHint();
 		}
 	}
 
@@ -294,11 +294,11 @@ public class AnswerBoard : BMRecycler
 		if (answers.Contains(word))
 		{
 			doneAnswers.Add(word);
-			int arg = answers.IndexOf(word);
-			ShowWord(arg);
+			int wordIndex = answers.IndexOf(word);
+			ShowWord(wordIndex);
 			FindPushHintWord();
 			// This relies on the bonus being appended last in SetInfo.
-			if (hasBonusWord && arg == answers.Count - 1)
+			if (hasBonusWord && wordIndex == answers.Count - 1)
 			{
 				return CHECK_WORD.BONUS;
 			}
@@ -358,8 +358,8 @@ public class AnswerBoard : BMRecycler
 		{
 			return false;
 		}
-		int num = hintOrderList[curHintOrder];
-		AnswerWord answerWord = answerWordList[num];
+		int tileIndex = hintOrderList[curHintOrder];
+		AnswerWord answerWord = answerWordList[tileIndex];
 		// Skip order entries whose tile was already revealed or hinted. curHintOrder only moves
 		// forward and is reset only when the order is rebuilt.
 		while (answerWord.IsShow || answerWord.IsShowHint)
@@ -369,13 +369,13 @@ public class AnswerBoard : BMRecycler
 			{
 				return false;
 			}
-			num = hintOrderList[curHintOrder];
-			answerWord = answerWordList[num];
+			tileIndex = hintOrderList[curHintOrder];
+			answerWord = answerWordList[tileIndex];
 		}
 		// hintIndex is the record's own list, so the revealed tile is stored for the next SetInfo.
-		if (!hintIndex.Contains(num))
+		if (!hintIndex.Contains(tileIndex))
 		{
-			hintIndex.Add(num);
+			hintIndex.Add(tileIndex);
 		}
 		answerWord.ShowHint();
 		return true;
@@ -429,23 +429,23 @@ public class AnswerBoard : BMRecycler
 			}
 		}
 		// Rebuild doneAnswers from fully shown words so CheckWord reports repeats after a restore.
-		// The text is built from tile letters, so it equals the answer string.
+		// The word is built from tile letters, so it equals the answer string.
 		for (int j = 0; j < answerIndexLists.Count; j++)
 		{
-			string text = string.Empty;
-			bool flag = true;
+			string word = string.Empty;
+			bool isShown = true;
 			for (int k = 0; k < answerIndexLists[j].Count; k++)
 			{
 				if (!answerIndexLists[j][k].IsShow)
 				{
-					flag = false;
+					isShown = false;
 					break;
 				}
-				text = string.Format("{0}{1}", text, answerIndexLists[j][k].Word);
+				word = string.Format("{0}{1}", word, answerIndexLists[j][k].Word);
 			}
-			if (flag)
+			if (isShown)
 			{
-				doneAnswers.Add(text);
+				doneAnswers.Add(word);
 			}
 		}
 	}
@@ -456,39 +456,38 @@ public class AnswerBoard : BMRecycler
 	/// </summary>
 	public void FindPushHintWord()
 	{
-		string key = "PUSH_HINT";
-		string text = string.Empty;
+		string hintWord = string.Empty;
 		for (int i = 0; i < answers.Count; i++)
 		{
 			if (!doneAnswers.Contains(answers[i]))
 			{
-				if (string.IsNullOrEmpty(text))
+				if (string.IsNullOrEmpty(hintWord))
 				{
-					text = answers[i];
+					hintWord = answers[i];
 				}
-				else if (text.Length > answers[i].Length)
+				else if (hintWord.Length > answers[i].Length)
 				{
-					text = answers[i];
+					hintWord = answers[i];
 				}
 			}
 		}
-		PlayerPrefs.SetString(key, text);
+		PlayerPrefs.SetString("PUSH_HINT", hintWord);
 		PlayerPrefs.Save();
 	}
 
 	private void MakeHintOrderList()
 	{
 		curHintOrder = 0;
-		List<string> list = new List<string>();
-		list.AddRange(answers.ToArray());
+		List<string> sortedWords = new List<string>();
+		sortedWords.AddRange(answers.ToArray());
 		if (hasBonusWord)
 		{
 			// The bonus is left out of the sort so its letters go last in the hint order.
-			list.RemoveAt(list.Count - 1);
+			sortedWords.RemoveAt(sortedWords.Count - 1);
 		}
 		// Sorts shorter words first, and words of equal length by character code. Duplicate words
 		// compare as 0.
-		list.Sort(delegate(string c1, string c2)
+		sortedWords.Sort(delegate(string c1, string c2)
 		{
 			if (c1.Length > c2.Length)
 			{
@@ -514,52 +513,52 @@ public class AnswerBoard : BMRecycler
 			}
 			return 0;
 		});
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < list.Count; i++)
+		List<int> wordOrder = new List<int>();
+		for (int i = 0; i < sortedWords.Count; i++)
 		{
-			int num = answers.IndexOf(list[i]);
-			bool flag = false;
+			int wordIndex = answers.IndexOf(sortedWords[i]);
+			bool isShared = false;
 			for (int j = 0; j < answerIndexLists.Count; j++)
 			{
 				// Words whose first tile is shared with another word go to the back. Only the
 				// first tile is tested.
-				if (num != j && answerIndexLists[j].Contains(answerIndexLists[num][0]))
+				if (wordIndex != j && answerIndexLists[j].Contains(answerIndexLists[wordIndex][0]))
 				{
-					flag = true;
+					isShared = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!isShared)
 			{
-				list2.Add(num);
+				wordOrder.Add(wordIndex);
 			}
 		}
-		for (int k = 0; k < list.Count; k++)
+		for (int k = 0; k < sortedWords.Count; k++)
 		{
-			int num2 = answers.IndexOf(list[k]);
-			if (!list2.Contains(num2))
+			int wordIndex = answers.IndexOf(sortedWords[k]);
+			if (!wordOrder.Contains(wordIndex))
 			{
-				list2.Add(num2);
+				wordOrder.Add(wordIndex);
 			}
 		}
-		int num3 = 0;
+		int maxLength = 0;
 		for (int l = 0; l < answerIndexLists.Count; l++)
 		{
-			num3 = ((num3 < answerIndexLists[l].Count) ? answerIndexLists[l].Count : num3);
+			maxLength = maxLength < answerIndexLists[l].Count ? answerIndexLists[l].Count : maxLength;
 		}
 		// Hints go round the words letter by letter: every word's first letter, then every second
 		// letter, and so on. Shared tiles are added only once.
-		for (int m = 0; m < num3; m++)
+		for (int m = 0; m < maxLength; m++)
 		{
-			for (int n = 0; n < list2.Count; n++)
+			for (int n = 0; n < wordOrder.Count; n++)
 			{
-				int num4 = list2[n];
-				if (answerIndexLists[num4].Count > m)
+				int wordIndex = wordOrder[n];
+				if (answerIndexLists[wordIndex].Count > m)
 				{
-					int item = answerWordList.IndexOf(answerIndexLists[num4][m]);
-					if (!hintOrderList.Contains(item))
+					int tileIndex = answerWordList.IndexOf(answerIndexLists[wordIndex][m]);
+					if (!hintOrderList.Contains(tileIndex))
 					{
-						hintOrderList.Add(item);
+						hintOrderList.Add(tileIndex);
 					}
 				}
 			}
@@ -568,12 +567,12 @@ public class AnswerBoard : BMRecycler
 		{
 			return;
 		}
-		for (int num5 = 0; num5 < answerIndexLists[answerIndexLists.Count - 1].Count; num5++)
+		for (int i = 0; i < answerIndexLists[answerIndexLists.Count - 1].Count; i++)
 		{
-			int item2 = answerWordList.IndexOf(answerIndexLists[answerIndexLists.Count - 1][num5]);
-			if (!hintOrderList.Contains(item2))
+			int tileIndex = answerWordList.IndexOf(answerIndexLists[answerIndexLists.Count - 1][i]);
+			if (!hintOrderList.Contains(tileIndex))
 			{
-				hintOrderList.Add(item2);
+				hintOrderList.Add(tileIndex);
 			}
 		}
 	}
@@ -589,12 +588,12 @@ public class AnswerBoard : BMRecycler
 			RandomMoveSpecial();
 			return;
 		}
-		Vector3 vector = Scene.PopupCamera.WorldToScreenPoint(curSpecialWord.MyTransform.position);
+		Vector3 screenPos = Scene.PopupCamera.WorldToScreenPoint(curSpecialWord.MyTransform.position);
 		curSpecialWord.SetSpecial(false);
 		curSpecialWord = null;
 		// The counter keeps the board in ANIMATION until the coin callback lowers it again.
 		OnAnimationCount(1);
-		PlayOverlayHandler.CoinAnimation(vector, delegate
+		PlayOverlayHandler.CoinAnimation(screenPos, delegate
 		{
 			// Each marker catch pays 5 coins.
 			PlayOverlayHandler.OnUpdateCoin(5, "ButterFly");
@@ -609,10 +608,10 @@ public class AnswerBoard : BMRecycler
 		{
 			return;
 		}
-		List<AnswerWord> list = FindNotFindWord();
+		List<AnswerWord> unfoundTiles = FindNotFindWord();
 		// With no unfound tile left, the marker is cleared only visually, and curSpecialWord keeps
 		// its reference.
-		if (list.Count <= 0)
+		if (unfoundTiles.Count <= 0)
 		{
 			if (curSpecialWord != null)
 			{
@@ -620,13 +619,13 @@ public class AnswerBoard : BMRecycler
 			}
 			return;
 		}
-		int index = UnityEngine.Random.Range(0, list.Count);
+		int index = UnityEngine.Random.Range(0, unfoundTiles.Count);
 		for (int i = 0; i < answerIndexLists.Count; i++)
 		{
-			if (answerIndexLists[i].Contains(list[index]))
+			if (answerIndexLists[i].Contains(unfoundTiles[index]))
 			{
 				curSpecialWordIndex = i;
-				curSpecialWordPositionIndex = answerIndexLists[i].IndexOf(list[index]);
+				curSpecialWordPositionIndex = answerIndexLists[i].IndexOf(unfoundTiles[index]);
 				break;
 			}
 		}
@@ -661,16 +660,16 @@ public class AnswerBoard : BMRecycler
 		}
 		// The marker first steps forward within its current word. At a word's end it follows a
 		// crossing word from the shared tile, and only then jumps at random.
-		int num = FindNextSpecialPosition(curSpecialWordIndex, curSpecialWordPositionIndex + 1);
-		if (num < 0)
+		int nextPosition = FindNextSpecialPosition(curSpecialWordIndex, curSpecialWordPositionIndex + 1);
+		if (nextPosition < 0)
 		{
 			for (int i = 0; i < answerIndexLists.Count; i++)
 			{
 				if (answerIndexLists[i].Contains(answerIndexLists[curSpecialWordIndex][curSpecialWordPositionIndex]) && i != curSpecialWordIndex)
 				{
 					int startIdx = answerIndexLists[i].IndexOf(answerIndexLists[curSpecialWordIndex][curSpecialWordPositionIndex]) + 1;
-					num = FindNextSpecialPosition(i, startIdx);
-					if (num >= 0)
+					nextPosition = FindNextSpecialPosition(i, startIdx);
+					if (nextPosition >= 0)
 					{
 						curSpecialWordIndex = i;
 						break;
@@ -678,12 +677,12 @@ public class AnswerBoard : BMRecycler
 				}
 			}
 		}
-		if (num < 0)
+		if (nextPosition < 0)
 		{
 			RandomMoveSpecial();
 			return;
 		}
-		curSpecialWordPositionIndex = num;
+		curSpecialWordPositionIndex = nextPosition;
 		if (curSpecialWord != null)
 		{
 			Vector3 position = answerIndexLists[curSpecialWordIndex][curSpecialWordPositionIndex].MyTransform.position;
@@ -707,26 +706,26 @@ public class AnswerBoard : BMRecycler
 
 	private List<AnswerWord> FindNotFindWord()
 	{
-		List<AnswerWord> list = new List<AnswerWord>();
+		List<AnswerWord> unfoundTiles = new List<AnswerWord>();
 		for (int i = 0; i < answerIndexLists.Count; i++)
 		{
 			for (int j = 0; j < answerIndexLists[i].Count; j++)
 			{
 				// A tile counts as unfound only if neither it nor its linked partner is shown.
-				if (!answerIndexLists[i][j].IsShow && (!(answerIndexLists[i][j].LinkWord != null) || !answerIndexLists[i][j].LinkWord.IsShow))
+				if (!answerIndexLists[i][j].IsShow && (answerIndexLists[i][j].LinkWord == null || !answerIndexLists[i][j].LinkWord.IsShow))
 				{
-					list.Add(answerIndexLists[i][j]);
+					unfoundTiles.Add(answerIndexLists[i][j]);
 				}
 			}
 		}
-		return list;
+		return unfoundTiles;
 	}
 
 	private int FindNextSpecialPosition(int wordIndex, int startIdx = 0)
 	{
 		for (int i = startIdx; i < answerIndexLists[wordIndex].Count; i++)
 		{
-			if (!answerIndexLists[wordIndex][i].IsShow && (!(answerIndexLists[wordIndex][i].LinkWord != null) || !answerIndexLists[wordIndex][i].LinkWord.IsShow))
+			if (!answerIndexLists[wordIndex][i].IsShow && (answerIndexLists[wordIndex][i].LinkWord == null || !answerIndexLists[wordIndex][i].LinkWord.IsShow))
 			{
 				return i;
 			}
@@ -736,12 +735,12 @@ public class AnswerBoard : BMRecycler
 
 	private void ShowWord(int _index)
 	{
-		bool flag = false;
+		bool hasSpecialWord = false;
 		for (int i = 0; i < answerIndexLists[_index].Count; i++)
 		{
 			if (answerIndexLists[_index][i].IsSpecialWord)
 			{
-				flag = true;
+				hasSpecialWord = true;
 				// Each marker tile inside the found word notifies once, and the coin is then taken
 				// a single time.
 				OnUpdateSpecialCount(1);
@@ -756,7 +755,7 @@ public class AnswerBoard : BMRecycler
 			bool _isEnd = doneAnswers.Count >= answers.Count;
 			answerIndexLists[_index][i].ShowWordWithAnimation(i, _isEnd, _isBonus);
 		}
-		if (flag)
+		if (hasSpecialWord)
 		{
 			GetSpecialCoin();
 		}
