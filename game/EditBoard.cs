@@ -458,18 +458,18 @@ public class EditBoard : MonoBehaviour
     {
         int index = -1;
 
-        List<string> temp = new List<string>(_words);
+        List<string> candidates = new List<string>(_words);
         if (null != excepts)
         {
             for (int i = 0; i < excepts.Length; i++)
             {
-                temp.Remove(excepts[i]);
+                candidates.Remove(excepts[i]);
             }
         }
-        if (temp.Count <= 0)
+        if (candidates.Count <= 0)
             return -1;
 
-        index = _words.IndexOf(temp[UnityEngine.Random.Range(0, temp.Count)]);
+        index = _words.IndexOf(candidates[UnityEngine.Random.Range(0, candidates.Count)]);
 
         return index;
     }
@@ -1356,25 +1356,25 @@ public class EditBoard : MonoBehaviour
     /// </summary>
     private int GetNextLevelIndex()
     {
-        int temp = 1;
+        int index = 1;
 
         string path = null;
         if (string.IsNullOrEmpty(Data.Root.GetPostfix()))
-            path = Application.dataPath + "/Data/text/levels/" + temp.ToString() + ".txt";
+            path = Application.dataPath + "/Data/text/levels/" + index.ToString() + ".txt";
         else
-            path = Application.dataPath + "/Data/text/" + Data.Root.GetPostfix() + "/levels/" + temp.ToString() + ".txt";
+            path = Application.dataPath + "/Data/text/" + Data.Root.GetPostfix() + "/levels/" + index.ToString() + ".txt";
 
         while (File.Exists(path))
         {
-            temp++;
+            index++;
 
             if (string.IsNullOrEmpty(Data.Root.GetPostfix()))
-                path = Application.dataPath + "/Data/text/levels/" + temp.ToString() + ".txt";
+                path = Application.dataPath + "/Data/text/levels/" + index.ToString() + ".txt";
             else
-                path = Application.dataPath + "/Data/text/" + Data.Root.GetPostfix() + "/levels/" + temp.ToString() + ".txt";
+                path = Application.dataPath + "/Data/text/" + Data.Root.GetPostfix() + "/levels/" + index.ToString() + ".txt";
         }
 
-        return temp;
+        return index;
     }
 
     class PackInfo

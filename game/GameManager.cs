@@ -222,8 +222,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         int coin = PriveLio.Wallet.GetItemCount("coin");
         if (coin >= 50)
         {
-            bool isFinish = answerBoard.ShowHintWord();
-            if (isFinish)
+            bool isShown = answerBoard.ShowHintWord();
+            if (isShown)
             {
                 curLevel.SaveContext();
 
@@ -705,13 +705,13 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         inputPlate.text = stringBuilder.ToString();
     }
 
-    void SelectedLetterPlateAnimation( bool _isRignt )
+    void SelectedLetterPlateAnimation( bool _isRight )
     {
         if (selectedPlate != null)
         {
             for( int i=0; i<selectedPlate.Count; ++i )
             {
-                if( _isRignt )
+                if( _isRight )
                 {
                     selectedPlate[i].BounceAnimation();
                 }
@@ -736,7 +736,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         // letters would divide by zero.
         PlateWidth = PlateHeight = (int)(word.Length * 0.5f);
 
-        GameObject prefab = null;
+        GameObject go = null;
         LetterPlate letterPlate = null;
         
         float deltaAngle = 360.0f/word.Length;
@@ -748,17 +748,17 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
             int tx = i % PlateWidth;
             int ty = i / PlateHeight;
 
-            prefab = BMPool.GetItem("LetterPlate", LetterPlateBoard);
-            if (prefab != null)
+            go = BMPool.GetItem("LetterPlate", LetterPlateBoard);
+            if (go != null)
             {
-                letterPlate = prefab.GetComponent<LetterPlate>();
+                letterPlate = go.GetComponent<LetterPlate>();
             }
 
             if (letterPlate != null)
             {                
                 letterPlate.SetInfo(word[i].ToString());
-                float x0 = deltaAngle * i;
-                letterPlate.SetPosition(x0);
+                float angle = deltaAngle * i;
+                letterPlate.SetPosition(angle);
             }
 
             letterPlateList.Add(letterPlate);
@@ -826,10 +826,9 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
         Bounds b = Scene.GetBound(go);
 
-        tk2dSprite pan = bgPan;
         float ratio = 0f;
-        float ratio1 = (pan.GetBounds().size.x / b.size.x);
-        float ratio2 = (pan.GetBounds().size.y / b.size.y);
+        float ratio1 = (bgPan.GetBounds().size.x / b.size.x);
+        float ratio2 = (bgPan.GetBounds().size.y / b.size.y);
         // The smaller of the two ratios fits the board inside bgPan on both axes, then keeps a 15%
         // margin.
         ratio = ratio1 > ratio2 ? ratio2 : ratio1;

@@ -60,18 +60,18 @@ public class InputBoard : MonoBehaviour
         wordParent.localScale = UnityEngine.Vector3.one;
         bg.scale = UnityEngine.Vector3.one * 0.8f;
 
-        GameObject prefab = null;
+        GameObject go = null;
         InputWord inputWord = null;
         float posX = 0f;
 
         for (int i = 0; i < _name.Length; ++i)
         {
-            prefab = BMPool.GetItem("InputWord", this.wordParent);
-            if (prefab != null)
+            go = BMPool.GetItem("InputWord", this.wordParent);
+            if (go != null)
             {
-                inputWord = prefab.GetComponent<InputWord>();
-                prefab.transform.localScale = Vector3.one;
-                prefab.transform.eulerAngles = Vector3.zero;
+                inputWord = go.GetComponent<InputWord>();
+                go.transform.localScale = Vector3.one;
+                go.transform.eulerAngles = Vector3.zero;
             }
 
             if (inputWord != null)
@@ -88,7 +88,7 @@ public class InputBoard : MonoBehaviour
                 posX += extend0 + extend1 + 0.1f;
             }
 
-            prefab.transform.localPosition = new Vector3(posX, 0f, -1f);
+            go.transform.localPosition = new Vector3(posX, 0f, -1f);
         }
 
         Bounds bounds = GetRenderBound(wordParent.gameObject);

@@ -199,7 +199,7 @@ public class LevelPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopupA
     {
         GameObject item = null;
         LevelWidget levelWidget = null;
-        float heigth = 2.3f;
+        float height = 2.3f;
 
         float scrollPosY = 0f;
         int targetIndex = 0;
@@ -231,14 +231,14 @@ public class LevelPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopupA
             }
 
             // Rows are 2.3 apart going down: level 3 sits at y = -6.9.
-            item.transform.localPosition = new Vector3(posx, -heigth * i, -1f);
+            item.transform.localPosition = new Vector3(posx, -height * i, -1f);
 
             // Only the first unsolved level sets the scroll target; if every level is cleared the
             // list stays at the top.
             if (!levels[i].record.isClear && !isExcute)
             {
                 targetIndex = i;
-                scrollPosY = heigth * i;
+                scrollPosY = height * i;
                 isExcute = true;
                 visibleIndex = i;
             }
@@ -259,10 +259,10 @@ public class LevelPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd, IPopupA
             {
                 // The first 6.9 of offset needs no scroll; a target at row 10 (y 23) scrolls by
                 // 16.1, capped so the view never runs past the end of the content.
-                float heigthPos = scrollPosY - 6.9f;
+                float heightPos = scrollPosY - 6.9f;
                 float maxScrollPos = scrollArea.ContentLength - scrollArea.VisibleAreaLength;
-                heigthPos = heigthPos > maxScrollPos ? maxScrollPos : heigthPos;
-                contentContainer.localPosition = new Vector3(0f, heigthPos, 0f);
+                heightPos = heightPos > maxScrollPos ? maxScrollPos : heightPos;
+                contentContainer.localPosition = new Vector3(0f, heightPos, 0f);
             }
             else
             {

@@ -139,9 +139,8 @@ public class RatePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
       stars [i].gameObject.SetActive (false);
     }
 
-    string n = _item.name;
     // The star button name must be a whole number no larger than the number of stars.
-    starCount = int.Parse (n);
+    starCount = int.Parse (_item.name);
 
     for (int i = 0 ; i < starCount ; i ++) {
       stars [i].gameObject.SetActive (true);
@@ -159,8 +158,7 @@ public class RatePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
       if (!string.IsNullOrEmpty (data)) {
         // Events are logged only for these two source tags.
         if (data.Equals("APPLE") || data.Equals("PUMPKIN")) {
-          string h = string.Format ("{0}_RATE_POSITIVE", data);
-          DWATTHelper.logEvent (h, 1);
+          DWATTHelper.logEvent (string.Format ("{0}_RATE_POSITIVE", data), 1);
         }
       }
 
@@ -169,8 +167,7 @@ public class RatePopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
     else {
       if (!string.IsNullOrEmpty (data)) {
         if (data.Equals("APPLE") || data.Equals("PUMPKIN")) {
-          string h = string.Format ("{0}_RATE_NEGATIVE", data);
-          DWATTHelper.logEvent (h, 1);
+          DWATTHelper.logEvent (string.Format ("{0}_RATE_NEGATIVE", data), 1);
         }
       }
 

@@ -440,16 +440,16 @@ public class TutorialPopupHandler : MonoBehaviour, IHandlerBase, IPopupWnd
 					tk2dCam = tk2dCam.InheritConfig;
 				}
 
-				var srceenSize = tk2dCam.ScreenExtents;
-				var offsetH = srceenSize.height * 0.5f;
+				var screenSize = tk2dCam.ScreenExtents;
+				var offsetH = screenSize.height * 0.5f;
 				var redH = offsetH - bannerHeight;
-				var sacle = redH / offsetH;
+				var scale = redH / offsetH;
 
-                sacle *= 1.1181103f;
-                sacle = sacle > 1 ? 1 : sacle;
+                scale *= 1.1181103f;
+                scale = scale > 1 ? 1 : scale;
 
-				lineParent.localScale = Vector3.one * sacle;
-				finger.localScale = Vector3.one * sacle;
+				lineParent.localScale = Vector3.one * scale;
+				finger.localScale = Vector3.one * scale;
 			} else {
 				lineParent.localScale = Vector3.one;
 				finger.localScale = Vector3.one;
